@@ -68,9 +68,9 @@ public class CamRECT: MonoBehaviour {
 
     void NewScale() {
         windowAspect = (float)Screen.width / (float)Screen.height; // 현재 윈도우 비율
-        // scaleHeight is 0 on the first call, so X is stretched first; e.g. 2560x1080 gives X ≈
-        // 1.33. Later calls take the else branch once scaleHeight is 1.
-        if (scaleHeight < 1.0f) {
+        // scaleHeight is 0 on the first call and 1 after it, so X is stretched on every call; e.g.
+        // 2560x1080 gives X ≈ 1.33.
+        if (scaleHeight <= 1.0f) {
             // 스케일 계산
             scaleWidth = windowAspect / targetAspect;
             scaleHeight = 1;

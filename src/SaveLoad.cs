@@ -39,7 +39,7 @@ public class SaveLoad : MonoBehaviour
         }
         else
         {
-            // Fixed 100 slots; Tomb wraps tombIndex back to 0 at the array length.
+            // Fixed 100 slots; Tomb writes to slot tombIndex % 100, so the oldest is overwritten.
             tombPosition = new float[100];
             tombIndex = 0;
         }

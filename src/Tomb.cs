@@ -13,13 +13,13 @@ public class Tomb : MonoBehaviour
     }
 
     /// <summary>
-    /// One marker per slot below tombIndex; once the index has wrapped, slots at or above it are
-    /// not respawned.
+    /// One marker per filled slot: tombIndex counts the markers placed, and every slot is filled
+    /// once it reaches the array length.
     /// </summary>
     public void LoadTomb()
     {
         //씬 로드시, 무덤 생성
-        for (int i = 0; i < SaveLoad.tombIndex; ++i)
+        for (int i = 0; i < SaveLoad.tombIndex && i < SaveLoad.tombPosition.Length; ++i)
         {
             float posX = SaveLoad.tombPosition[i];
             Vector3 pos = new Vector3(posX, tombPrefab.transform.position.y, tombPrefab.transform.position.z);
@@ -34,13 +34,14 @@ public class Tomb : MonoBehaviour
 
     public void TombInstantiate(float posX)
     {
-        SaveLoad.tombPosition[SaveLoad.tombIndex] = posX;
+        SaveLoad.tombPosition[SaveLoad.tombIndex % SaveLoad.tombPosition.Length] = posX;
         SaveLoad.tombIndex++;
 
-        // The 101st marker wraps to slot 0 and overwrites the oldest entry.
-        if (SaveLoad.tombIndex == SaveLoad.tombPosition.Length)
+        // The 101st marker goes to slot 0 and overwrites the oldest entry; past 100 the index
+        // cycles through 100 to 199, so every slot stays loaded.
+        if (SaveLoad.tombIndex == 2 * SaveLoad.tombPosition.Length)
         {
-            SaveLoad.tombIndex = 0;
+            SaveLoad.tombIndex = SaveLoad.tombPosition.Length;
         }
 
         //무덤 생성

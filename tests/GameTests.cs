@@ -123,14 +123,16 @@ public class GameTests {
 
     [Fact]
     public void TombsAreRebuiltOnTheNextRunAndTheirIndexWraps() {
-        StartGame();
-        Assert.Contains("tombs=1", Run("wait 8000"));
+        PlayerPrefsX.SetFloatArray("TombPosition", new float[100]);
+        PlayerPrefs.SetInt("TombIndex", 99);
         Example.Start(1920, 1080);
-        Assert.Contains("tombs=1", Run("wait 500"));
-        SaveLoad.tombIndex = SaveLoad.tombPosition.Length - 1;
+        StartGame();
+        Assert.Contains("tombs=100", Run("hold RightArrow 30", "wait 8000"));
+        Example.Start(1920, 1080);
+        Assert.Contains("tombs=100", Run("wait 500"));
+        Assert.Equal(2, PlayerPrefsX.GetFloatArray("TombPosition")[^1], 2);
         GameObject.Find("Tomb").GetComponent<Tomb>().TombInstantiate(3);
-        Assert.Equal(0, PlayerPrefs.GetInt("TombIndex"));
-        Assert.Equal(3, PlayerPrefsX.GetFloatArray("TombPosition")[^1]);
+        Assert.Equal(3, PlayerPrefsX.GetFloatArray("TombPosition")[0]);
     }
 
     [Fact]
@@ -213,6 +215,8 @@ public class GameTests {
         Run("wait 1", "press Tab");
         Assert.False(Cursor.visible);
         Assert.True(Screen.fullScreen);
+        Assert.Equal(4 / 3f, GameObject.Find("Background").transform.localScale.x, 2);
+        Assert.Equal(1, GameObject.Find("Background").transform.localScale.y);
     }
 
     [Fact]
