@@ -46,12 +46,10 @@ public class Chromatic : MonoBehaviour
     {
         // color / 14 spans 0 to about 0.43 and night_day adds 0 or 0.5, so the two never overlap;
         // e.g. 6 and 1 give about 0.93.
-        float lunar = color / 14f + night_day / 2f;
         // Global value shared with Dithering; whichever renders last in a frame sets it.
-        Shader.SetGlobalFloat("_color", lunar);
+        Shader.SetGlobalFloat("_color", color / 14f + night_day / 2f);
 
-        float face = gamma;
-        Shader.SetGlobalFloat("_gamma", face);
+        Shader.SetGlobalFloat("_gamma", gamma);
 
         _mat.SetTexture("_PaletteTex", LookupTexture);
 
@@ -82,11 +80,11 @@ public class Dithering : MonoBehaviour
 
     private void OnEnable()
     {
-        Shader _mat_building = Shader.Find("Hidden/Dithering");
+        Shader shader = Shader.Find("Hidden/Dithering");
 
         if (_mat == null)
         {
-            _mat = new Material(_mat_building);
+            _mat = new Material(shader);
         }
     }
 
@@ -100,11 +98,9 @@ public class Dithering : MonoBehaviour
 
     private void OnRenderImage(RenderTexture src, RenderTexture dst)
     {
-        float lunar = color / 14f + night_day / 2f;
-        Shader.SetGlobalFloat("_color", lunar);
+        Shader.SetGlobalFloat("_color", color / 14f + night_day / 2f);
 
-        float face = gamma;
-        Shader.SetGlobalFloat("_gamma", face);
+        Shader.SetGlobalFloat("_gamma", gamma);
 
         _mat.SetTexture("_NoiseTex", ditherTex);
         _mat.SetTexture("_ColorRampTex", rampTex);
