@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Shakes by jittering the orthographic size rather than position; originalPos holds that size.
+/// Shakes by jittering the orthographic size rather than position.
 /// </summary>
 public class CamShake: MonoBehaviour {
 
@@ -9,13 +9,13 @@ public class CamShake: MonoBehaviour {
     [HideInInspector] public float shakeAmount; // 흔들림 세기
     [HideInInspector] public float decreaseFactor; // 감소 속도
 
-    float originalPos; // 원본 위치
+    float originalSize; // 원본 크기
 
     void Start() {
         shakeDuration = 0f;
         shakeAmount = 0f;
         decreaseFactor = 0f;
-        originalPos = GetComponent<Camera>().orthographicSize;
+        originalSize = GetComponent<Camera>().orthographicSize;
     }
 
     void Update() {
@@ -30,7 +30,7 @@ public class CamShake: MonoBehaviour {
             float randomFactor = Random.Range(-1.0f, 1.0f);
             
             // 원근 조절
-            GetComponent<Camera>().orthographicSize = originalPos - randomFactor * shakeAmount;
+            GetComponent<Camera>().orthographicSize = originalSize - randomFactor * shakeAmount;
             
             // 흔들림 지속시간 감소
             shakeDuration -= decreaseFactor * Time.fixedDeltaTime;
@@ -49,7 +49,7 @@ public class CamShake: MonoBehaviour {
             shakeAmount = _shakeAmount;
             decreaseFactor = _decreaseFactor;
             
-            GetComponent<Camera>().orthographicSize = originalPos;
+            GetComponent<Camera>().orthographicSize = originalSize;
         }
     }
     
@@ -58,6 +58,6 @@ public class CamShake: MonoBehaviour {
         shakeAmount = 0;
         decreaseFactor = 0;
         
-        GetComponent<Camera>().orthographicSize = originalPos;
+        GetComponent<Camera>().orthographicSize = originalSize;
     }
 }

@@ -74,8 +74,8 @@ public class SaveLoad : MonoBehaviour
                 // they are read again.
                 DataList();
 
-                string sceneCount = SceneManager.GetActiveScene().name;
-                SceneManager.LoadScene(sceneCount);
+                string sceneName = SceneManager.GetActiveScene().name;
+                SceneManager.LoadScene(sceneName);
             }
         }
         else
