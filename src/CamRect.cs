@@ -12,7 +12,7 @@ public class CamRECT: MonoBehaviour {
     private float scaleWidth;
     private float scaleHeight;
 
-    private Object[] Sprites;
+    private Object[] objects;
 
     private Camera cam;
 
@@ -80,8 +80,8 @@ public class CamRECT: MonoBehaviour {
             scaleHeight = windowAspect / targetAspect;
         }
 
-        Sprites = FindObjectsOfType(typeof(GameObject));
-        foreach (GameObject item in Sprites) {
+        objects = FindObjectsOfType(typeof(GameObject));
+        foreach (GameObject item in objects) {
             // Only root objects are scaled; children follow their parent.
             if (!item.transform.parent) {
                 item.transform.localScale = new Vector3(scaleWidth, scaleHeight, item.transform.localScale.z);

@@ -243,8 +243,8 @@ public class GameCtrl : MonoBehaviour
         float leftEdge = markerBorder.transform.position.x - borders;
 
         // The border is split into 10 steps, each worth workMax / 10 = 10 work.
-        float step = (borders * 2 / 10);
-        int shot = workMax / 10;
+        float step = borders * 2 / 10;
+        int workStep = workMax / 10;
         
         bool interval = Input.GetKeyUp(KeyCode.DownArrow) || Input.GetKeyUp(KeyCode.S);
 
@@ -263,8 +263,8 @@ public class GameCtrl : MonoBehaviour
             int max = Random.Range(2, 4);
             float pointMax = pointMin + step * max;
             markerMax.transform.position = new Vector3(pointMax, markerMax.transform.position.y, markerMax.transform.position.z);
-            this.pointMin = (min) * shot;
-            this.pointMax = (min + max) * shot;
+            this.pointMin = min * workStep;
+            this.pointMax = (min + max) * workStep;
             markerChange = 0;
         }
 
