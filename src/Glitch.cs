@@ -25,25 +25,25 @@ public class Glitch : MonoBehaviour
     public float scanLineJitter
     {
         get { return _scanLineJitter; }
-        set { _scanLineJitter = (value); }
+        set { _scanLineJitter = value; }
     }
 
     public float verticalJump
     {
         get { return _verticalJump; }
-        set { _verticalJump = (value); }
+        set { _verticalJump = value; }
     }
 
     public float horizontalShake
     {
         get { return _horizontalShake; }
-        set { _horizontalShake = (value); }
+        set { _horizontalShake = value; }
     }
 
     public float colorDrift
     {
         get { return _colorDrift; }
-        set { _colorDrift = (value); }
+        set { _colorDrift = value; }
     }
 
     private void Start ()

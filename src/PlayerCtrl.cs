@@ -115,7 +115,7 @@ public class PlayerCTRL : MonoBehaviour
                         joint.breakForce = 0f;
                         Destroy(joint);
                         Destroy(chainOrigin);
-                        GameObject.Find("System").GetComponent<GameCtrl>().Complete();
+                        gameCtrl.Complete();
                         SaveLoad.complete = true;
                         // Saved so the chain stays broken in later runs.
                         PlayerPrefsX.SetBool("Complete", SaveLoad.complete);
